@@ -1,0 +1,103 @@
+using UnityEngine;
+
+/// <summary>
+/// Maps Unity's SystemLanguage values to the short codes used for localisation.
+/// </summary>
+public class ULanguageUtil {
+    /// <summary>
+    ///     系统语言改为字母标识
+    /// </summary>
+    /// <param name="lang"></param>
+    /// <returns></returns>
+    public static string SystemLanguageToCode(SystemLanguage lang) {
+        switch (lang) {
+            case SystemLanguage.Afrikaans:
+                return "af";
+            case SystemLanguage.Arabic:
+                return "ar";
+            case SystemLanguage.Basque:
+                return "eu";
+            case SystemLanguage.Belarusian:
+                return "be";
+            case SystemLanguage.Bulgarian:
+                return "bg";
+            case SystemLanguage.Catalan:
+                return "ca";
+            case SystemLanguage.Chinese:
+            // Generic Chinese is treated the same as Simplified Chinese.
+            case SystemLanguage.ChineseSimplified:
+                return "zh_Hans";
+            case SystemLanguage.ChineseTraditional:
+                return "zh_Hant";
+            case SystemLanguage.Czech:
+                return "cs";
+            case SystemLanguage.Danish:
+                return "da";
+            case SystemLanguage.Dutch:
+                return "nl";
+            case SystemLanguage.English:
+                return "en";
+            case SystemLanguage.Estonian:
+                return "et";
+            case SystemLanguage.Faroese:
+                return "fo";
+            case SystemLanguage.Finnish:
+                return "fu";
+            case SystemLanguage.French:
+                return "fr";
+            case SystemLanguage.German:
+                return "de";
+            case SystemLanguage.Greek:
+                return "el";
+            case SystemLanguage.Hebrew:
+                return "he";
+            case SystemLanguage.Hungarian:
+                return "hu";
+            case SystemLanguage.Icelandic:
+                return "is";
+            case SystemLanguage.Indonesian:
+                return "id";
+            case SystemLanguage.Italian:
+                return "it";
+            case SystemLanguage.Japanese:
+                return "ja";
+            case SystemLanguage.Korean:
+                return "ko";
+            case SystemLanguage.Latvian:
+                return "lv";
+            case SystemLanguage.Lithuanian:
+                return "lt";
+            case SystemLanguage.Norwegian:
+                return "nn";
+            case SystemLanguage.Polish:
+                return "pl";
+            case SystemLanguage.Portuguese:
+                return "pt";
+            case SystemLanguage.Romanian:
+                return "ro";
+            case SystemLanguage.Russian:
+                return "ru";
+            case SystemLanguage.SerboCroatian:
+                return "sr";
+            case SystemLanguage.Slovak:
+                return "sk";
+            case SystemLanguage.Slovenian:
+                return "sl";
+            case SystemLanguage.Spanish:
+                return "es";
+            case SystemLanguage.Swedish:
+                return "sv";
+            case SystemLanguage.Thai:
+                return "th";
+            case SystemLanguage.Turkish:
+                return "tr";
+            case SystemLanguage.Ukrainian:
+                return "uk";
+            case SystemLanguage.Vietnamese:
+                return "vi";
+            // Any language not listed, including Unknown, falls back to English.
+            default:
+                return "en";
+        }
+    }
+}
