@@ -54,7 +54,7 @@ public class GPVideoManager : MonoBehaviour
         {
             return;
         }
-        GMGSDK.ShowAdAndVideo(_pos, (result, type, code, time) =>
+        GMGSDK.GMGSDK.ShowAdAndVideo(_pos, (result, type, code, time) =>
         {
             if (result)
             {
@@ -149,7 +149,7 @@ public class GPVideoManager : MonoBehaviour
         System.Action<bool> mCallBack = null;
         for (int i = 3; i > 0; i--)
         {
-            is_BannerShow = GMGSDK.HasBannerShow();
+            is_BannerShow = GMGSDK.GMGSDK.HasBannerShow();
             DortanorLog.Log("HasBanner :" + is_BannerShow);
 
             if (!is_BannerShow)
@@ -174,11 +174,11 @@ public class GPVideoManager : MonoBehaviour
                     };
                 }
 
-                GMGSDK.ShowBanner(timeout, mCallBack);
+                GMGSDK.GMGSDK.ShowBanner(timeout, mCallBack);
             }
             else
             {
-                GMGSDK.ResumeBanner();
+                GMGSDK.GMGSDK.ResumeBanner();
                 break;
             }
 
@@ -196,6 +196,6 @@ public class GPVideoManager : MonoBehaviour
     }
     public void HideBanner()
     {
-        GMGSDK.HideBanner();
+        GMGSDK.GMGSDK.HideBanner();
     }
 }
