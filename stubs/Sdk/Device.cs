@@ -27,6 +27,7 @@ public class IOSSDKManager
     public void ShowIOSAlertView(string title, string message, string ok, string cancel, Action<string> callback)
     {
         lastAlertTitle = title;
+        Debug.Log("ios: alert " + title + " answered " + alertAnswer);
         callback(alertAnswer);
     }
 }

@@ -44,6 +44,7 @@ public class IOSPaymentManager
 
     public void restoreCompletedTransactions(Action<bool, int, string> callback)
     {
+        Debug.Log("billing: restore " + (restoredProduct ?? "nothing"));
         callback(restoredProduct != null, 0, restoredProduct);
     }
 }
