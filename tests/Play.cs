@@ -21,6 +21,8 @@ public abstract class Play : IDisposable
         Application.isEditor = false;
         Application.platform = RuntimePlatform.Android;
         GMGSDK.GMGSDK.videoWatched = true;
+        GMGSDK.GMGSDK.videoResultCode = AdPlayResultCode.NO_AD;
+        GMGSDK.GMGSDK.videoCountdown = 0;
         GMGSDK.GMGSDK.bannerAvailable = true;
         GMGSDK.GMGSDK.bannerShowing = false;
         GMGSDK.GMGSDK.bannerRequests = GMGSDK.GMGSDK.bannerResumes = 0;

@@ -42,9 +42,20 @@ namespace UnityEngine.UI
                 listeners.Add(call);
             }
 
+            /// <summary>A listener that throws is logged and the others still run.</summary>
             public void Invoke()
             {
-                foreach (Action call in listeners.ToArray()) call();
+                foreach (Action call in listeners.ToArray())
+                {
+                    try
+                    {
+                        call();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
             }
         }
     }
