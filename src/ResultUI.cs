@@ -47,8 +47,9 @@ public class ResultUI : MonoBehaviour {
 						+ (System.DateTime.Now.Day > 9 ? System.DateTime.Now.Day.ToString() : "0"+System.DateTime.Now.Day);
 
 		ScoreManager.instance.SaveHighScore(tData);
-		// Entry 0 is shown as the best score and is read after this round's score is saved.
-		textBestScore.text = ScoreManager.instance.GetHighScoreList()[0].m_Score.ToString();
+		// Entry 0 is shown as the best score and is read after this round's score is saved. A score
+		// of 0 is not saved, so the list may be empty; the current score is shown then.
+		textBestScore.text = (ScoreManager.instance.GetHighScoreList().Count > 0 ? ScoreManager.instance.GetHighScoreList()[0].m_Score : tScore).ToString();
 	}
 
 	public void OnClickReStartBtn()
