@@ -17,11 +17,13 @@ public class IOSSDKManager
     public void CheckNotificationStatus()
     {
         notificationChecks++;
+        Debug.Log("ios: notification status checked");
     }
 
     public void ShowCommentView(string count)
     {
         lastCommentCount = count;
+        Debug.Log("ios: review view asked, count " + count);
     }
 
     public void ShowIOSAlertView(string title, string message, string ok, string cancel, Action<string> callback)
