@@ -1,16 +1,18 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Shows and hides the panels, which are scene objects under this one found by name and hidden
-/// until first shown, and shows tips on the screen.
+/// until first shown, and shows time-limited tips on the screen.
 /// </summary>
 public class UIManager : MonoBehaviour
 {
     public static UIManager instance;
 
     public Text textTip;
+    public float m_TipTime = 2f;
 
     Dictionary<string, int> m_Depths = new Dictionary<string, int>();
 
@@ -62,9 +64,20 @@ public class UIManager : MonoBehaviour
         return top;
     }
 
+    /// <summary>
+    /// A time-limited tip: it hides m_TipTime seconds after the last message.
+    /// </summary>
     public void showAlertTip(string message)
     {
         textTip.text = message;
         textTip.gameObject.SetActive(true);
+        StopCoroutine("HideTip");
+        StartCoroutine("HideTip");
+    }
+
+    IEnumerator HideTip()
+    {
+        yield return new WaitForSeconds(m_TipTime);
+        textTip.gameObject.SetActive(false);
     }
 }

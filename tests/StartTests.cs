@@ -50,5 +50,7 @@ public class StartTests : Play
         Assert.True(scene.ui.textTip.gameObject.activeSelf);
         Assert.True(inf.getPanel("RankUI").activeSelf);
         Assert.Equal(3, scene.ui.GetTopPanelZ());
+        scene.Wait(2.1f);
+        Assert.False(scene.ui.textTip.gameObject.activeSelf);
     }
 }
