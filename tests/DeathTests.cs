@@ -20,12 +20,6 @@ public class DeathTests : Play
     static void Save(float s, string d) => ScoreManager.instance.SaveHighScore(new HighScoreData { m_Score = s, m_Date = d });
     IOSSDKManager Ios => IOSSDKManager.instance;
 
-    static string Log(Action act)
-    {
-        var old = Console.Out; var log = new System.IO.StringWriter();
-        Console.SetOut(log); act(); Console.SetOut(old); return log + "";
-    }
-
     // Midway between the walls of the death column, the rope to the upper pivot.
     void Revived()
     {

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -50,13 +48,7 @@ public class MenuTests : Play
     public void RemoveAdsUnpaidChangesNothingPaidHidesTheButtonForGood()
     {
         Start();
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { scene.Click("NoADsBtn"); }
-        finally { Console.SetOut(console); }
-
-        Assert.Contains("billing: payment 1 not paid", log.ToString());
+        Assert.Contains("billing: payment 1 not paid", Log(() => scene.Click("NoADsBtn")));
         Assert.False(scene.ui.textTip.gameObject.activeSelf);
         Assert.False(GMGSDK.GMGSDK.isVIP);
         Assert.Equal(0, PlayerPrefs.GetInt("ISVIP"));

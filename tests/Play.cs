@@ -45,6 +45,16 @@ public abstract class Play : IDisposable
         return scene;
     }
 
+    /// <summary>What the game printed while act ran.</summary>
+    protected static string Log(Action act)
+    {
+        TextWriter old = Console.Out;
+        StringWriter w = new StringWriter();
+        Console.SetOut(w);
+        try { act(); } finally { Console.SetOut(old); }
+        return w.ToString().Replace("\r", "");
+    }
+
     public void Dispose()
     {
         PlayerLoop.Reset();

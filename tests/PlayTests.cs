@@ -67,13 +67,7 @@ public class PlayTests : Play
         Start();
         var walls = scene.walls.transUpWallFather.gameObject;
         walls.SetActive(false);
-        var console = Console.Out;
-        var log = new System.IO.StringWriter();
-        Console.SetOut(log);
-        scene.Down();
-        scene.Wait(0.3f);
-        Console.SetOut(console);
-        Assert.Contains("射线未打到墙壁上", log.ToString());
+        Assert.Contains("射线未打到墙壁上", Log(() => { scene.Down(); scene.Wait(0.3f); }));
         Assert.False(Rope.activeSelf);
         Near(scene.player.m_RoleStartPos, Role.position);
         walls.SetActive(true);

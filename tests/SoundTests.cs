@@ -20,15 +20,6 @@ public class SoundTests : Play
 
     static string NewCode() => "t" + Guid.NewGuid().ToString("N");
 
-    static string Log(Action act)
-    {
-        TextWriter old = Console.Out;
-        StringWriter w = new StringWriter();
-        Console.SetOut(w);
-        try { act(); } finally { Console.SetOut(old); }
-        return w.ToString().Replace("\r", "");
-    }
-
     [Fact]
     public void RunPlaysMusicDataClipsAndSwitchesMusic()
     {
