@@ -73,7 +73,8 @@ namespace UnityEngine
             Vector3 startMax = Max;
             float t = 1;
             Collider hit = null;
-            foreach (Collider other in All().Where(c => c != this && !c.isTrigger))
+            List<Collider> others = All().Where(c => c != this).ToList();
+            foreach (Collider other in others.Where(c => !c.isTrigger))
             {
                 if (Slab(start, motion, other.Min - half, other.Max + half, out float enter, out float exit) && enter >= 0 && enter < t)
                 {
@@ -84,7 +85,7 @@ namespace UnityEngine
             transform.position += motion * t;
             Vector3 endMin = Min;
             Vector3 endMax = Max;
-            foreach (Collider trigger in All().Where(c => c != this && c.isTrigger).ToList())
+            foreach (Collider trigger in others.Where(c => c.isTrigger && c.InScene))
             {
                 if (!inside.Contains(trigger) && Overlap(Vector3.Min(startMin, endMin), Vector3.Max(startMax, endMax), trigger.Min, trigger.Max))
                 {
