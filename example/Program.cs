@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Runs the game as the phone build (Android, 60 frames a second; --editor for the editor build
 /// with the mouse, --ios for an iPhone) and reads one command a line: down, up, wait SECONDS,
-/// click NAME. After each it prints the screen. It ends at the end of input or when the game
-/// asks to exit.
+/// click NAME. It prints the screen once at start, after the first frame, and after each
+/// command. It ends at the end of input or when the game asks to exit.
 /// </summary>
 public static class Program
 {
@@ -15,6 +15,8 @@ public static class Program
         Application.isEditor = Array.IndexOf(args, "--editor") >= 0;
         Application.platform = Array.IndexOf(args, "--ios") >= 0 ? RuntimePlatform.IPhonePlayer : RuntimePlatform.Android;
         GameScene scene = GameScene.Build();
+        PlayerLoop.RunFrame(GameScene.FrameTime);
+        Console.WriteLine(scene.Screen());
         string line;
         while ((line = Console.ReadLine()) != null)
         {
