@@ -73,7 +73,7 @@ public class LTAdDetailUI : MonoBehaviour, IDownTexture {
 
     public void OnClickAdButton() {
         HowinLog.Log("LTAD OnClick");
-        if (m_GameShowData.clickEvt != null) {
+        if (m_GameShowData != null && m_GameShowData.clickEvt != null) {
             m_GameShowData.clickEvt((int)adPos);
         }
     }

@@ -251,7 +251,7 @@ public class MusicManager : MonoBehaviour {
 
                 value += str[i];
             }
-            else {
+            else if (i != 0) {
                 value += "|";
             }
         }
@@ -273,7 +273,7 @@ public class MusicManager : MonoBehaviour {
 
                 value += ac[i].name;
             }
-            else {
+            else if (i != 0) {
                 value += "|";
             }
         }

@@ -490,12 +490,12 @@ public class PlayerControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Called every frame without input. InitFall runs only when leaving a swing or a
-    /// still-extending first rope. Otherwise the fall keeps its current speeds.
+    /// Called every frame without input. InitFall runs only when leaving a swing. Otherwise the
+    /// fall keeps its current speeds, so a still-extending first rope falls from rest.
     /// </summary>
     public void OnPendulumEnd(bool isReleased)
     {
-        if ((curState == RoleState.单摆) || (curState == RoleState.下落并发射绳子 && is_FirstRopeAnim == true))
+        if (curState == RoleState.单摆)
         {
             InitFall();
         }
@@ -584,6 +584,7 @@ public class PlayerControl : MonoBehaviour
         objRole.transform.rotation = Quaternion.identity;
         is_FirstRopeAnim = true;
         curFallStartSpeed = 0;
+        curFallVelocity = 0;
 
         // Stopping first keeps repeated resets from running two coroutines. The string form is
         // needed to stop it by name.
@@ -657,6 +658,7 @@ public class PlayerControl : MonoBehaviour
         StartCoroutine("ChangeStateToStart");
         // The next fall starts from rest.
         curFallStartSpeed = 0;
+        curFallVelocity = 0;
         is_FirstRopeAnim = true;
     }
 }

@@ -112,6 +112,7 @@ public class TextureTool : MonoBehaviour
                         HowinLog.Log("WWW www Error ");
                     }
                 }
+                www.Dispose();
                 vo.SendCallback(texture);
             }
             dataList.Clear();

@@ -42,7 +42,7 @@ public class ULanguageUtil {
             case SystemLanguage.Faroese:
                 return "fo";
             case SystemLanguage.Finnish:
-                return "fu";
+                return "fi";
             case SystemLanguage.French:
                 return "fr";
             case SystemLanguage.German:

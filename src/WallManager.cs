@@ -378,7 +378,7 @@ public class WallManager : MonoBehaviour
         // 4.5. The two maxima plus m_RoadWidth always add up to m_ScreenHeight.
         m_UpWallMaxLimit = m_ScreenHeight / 2f - (cur_RoadPosY - m_RoadTendencyPosY) - m_RoadWidth / 2f;
 
-        m_UpWallMaxLimit = Mathf.Clamp(m_UpWallMaxLimit, m_DownWallMinLimit, m_ScreenHeight / 2f - m_RoadWidth / 2f);
+        m_UpWallMaxLimit = Mathf.Clamp(m_UpWallMaxLimit, m_UpWallMinLimit, m_ScreenHeight / 2f - m_RoadWidth / 2f);
 
         m_DownWallMaxLimit = m_ScreenHeight - m_RoadWidth - m_UpWallMaxLimit;
     }
@@ -390,12 +390,12 @@ public class WallManager : MonoBehaviour
         if (Master.gameState != GameState.Running)
             return;
 
-        // One column is built per whole unit of player travel. The mark moves one wall width per
-        // column so the remainder carries: an offset of 2.4 builds two columns and leaves 0.4.
+        // One column is built per wall width of player travel and the mark moves by as much, so the
+        // remainder carries: with width 1, an offset of 2.4 builds two columns and leaves 0.4.
         float offset = PlayerControl.self.tr.localPosition.z - m_RoleLastPosZ;
         if (offset >= m_WallWidth)
         {
-            for (int i = 1; i <= offset; i++)
+            for (int i = 1; i <= offset / m_WallWidth; i++)
             {
                 CreateNextWall();
 
@@ -452,6 +452,9 @@ public class WallManager : MonoBehaviour
 
         /* 下一道路类型波动参数 */
         cur_WaveType = WaveType.直道;
+        is_WaveLock = false;
+        i_AscentLength = 0;
+        i_TypeChangeGap = 0;
         /* 下一墙壁创建波动参数 */
         cur_WallCount = 0;
         m_RoleLastPosZ = PlayerControl.self.m_RoleStartPos.z;
@@ -467,6 +470,8 @@ public class WallManager : MonoBehaviour
         //雾效颜色
         cur_FogColorIndex = 3;//当前雾颜色下标
         m_LastFogChangePosZ = 0;//上次做效果颜色Z轴位置
+        is_FogChangeColor = false;
+        i_FogTime = 0f;
         RefreshFogColorImmedly(m_Colors[cur_FogColorIndex]);
         // This must run last, because it relies on cur_WallCount, the road heights and the colour
         // index already being back at zero.

@@ -14,7 +14,7 @@ public class DeathTests : Play
     void Frame() => scene.Wait(GameScene.FrameTime);
     void Tap() { scene.Down(); scene.Up(); }
     void Fall() { for (int i = 0; i < 300 && Master.gameState == GameState.Running; i++) Frame(); }
-    void Die() { Tap(); Fall(); }
+    void Die() { scene.Down(); scene.Wait(0.6f); scene.Up(); Fall(); }
     void Close() => scene.Click("ReviveCloseBtn");
     void HitCeiling() { scene.Down(); scene.player.m_Controller.Move(Vector3.up * 10); }
     static void Save(float s, string d) => ScoreManager.instance.SaveHighScore(new HighScoreData { m_Score = s, m_Date = d });
@@ -94,6 +94,8 @@ public class DeathTests : Play
         Assert.Equal("(0.00, 0.00, 0.50) (0.00, 5.00, -9.50)", Role.position + " " + scene.cameraFollow.transform.position);
         Frame(); Frame(); scene.Down();
         Assert.Equal(GameState.Running, Master.gameState);
+        scene.Up(); scene.Wait(0.2f);
+        Assert.Equal(0.5f, Role.position.z); // from rest, not the last life's speed
     }
 
     [Fact]

@@ -39,6 +39,8 @@ public class PlayTests : Play
             Assert.True(Asked > asked);
             scene.Up();
             Assert.False(Rope.activeSelf);
+            scene.Wait(0.2f);
+            Assert.Equal(0.5f, Role.position.z); // released before the rope attached: falls from rest
         }
     }
 
