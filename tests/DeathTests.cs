@@ -31,7 +31,7 @@ public class DeathTests : Play
     }
 
     [Fact]
-    public void J10_AWallKillsTheRole()
+    public void AWallKillsTheRole()
     {
         PlayerPrefs.SetString("HIGHSCORE", "9.5_20240101");
         Start();
@@ -43,7 +43,7 @@ public class DeathTests : Play
     }
 
     [Fact]
-    public void J11_VideoRevivesBetweenTheDeathWallsOnce()
+    public void VideoRevivesBetweenTheDeathWallsOnce()
     {
         Start(); Die();
         scene.Click("ReviveBtn"); Revived();
@@ -80,7 +80,7 @@ public class DeathTests : Play
     }
 
     [Fact]
-    public void J12_ResultSavesScoreRestartResets()
+    public void ResultSavesScoreRestartResets()
     {
         Start(); Die();
         string score = Score;
@@ -99,7 +99,7 @@ public class DeathTests : Play
     }
 
     [Fact]
-    public void J13_RankShowsScoresBestFirstOrNoData()
+    public void RankShowsScoresBestFirstOrNoData()
     {
         Start();
         Assert.Contains("ads: video at 1", Log(() => scene.Click("RankBtn")));
@@ -114,7 +114,7 @@ public class DeathTests : Play
     }
 
     [Fact]
-    public void J14_TenBestAboveZeroKeptForNewStart()
+    public void TenBestAboveZeroKeptForNewStart()
     {
         Start(); HitCeiling(); Close();
         Assert.Equal("0 ", ResultUI.instance.textBestScore.text + " " + Saved);
@@ -127,7 +127,7 @@ public class DeathTests : Play
     }
 
     [Fact]
-    public void J21_ThirdIosStartAsksReviewAtNextResult()
+    public void ThirdIosStartAsksReviewAtNextResult()
     {
         Application.platform = RuntimePlatform.IPhonePlayer;
         ServerData.parameters["CommentCount"] = "3";
