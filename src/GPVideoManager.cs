@@ -27,15 +27,11 @@ public class GPVideoManager : MonoBehaviour
     /// 播放广告
     /// </summary>
     /// <param name="_pos">广告位置</param>
-    /// <param name="_itemId">奖励道具id</param>
-    /// <param name="_itemCount">道具数量</param>
-    /// <param name="_callBack">看完广告后的回调</param>
-    public static void PlayVideo(int _pos, int _itemId, int _itemCount, CallBack_Void_B _callBack)
+    /// <param name="itemId">奖励道具id</param>
+    /// <param name="itemCount">道具数量</param>
+    /// <param name="callBack">看完广告后的回调</param>
+    public static void PlayVideo(int _pos, int itemId, int itemCount, CallBack_Void_B callBack)
     {
-        // These locals are captured by the SDK callback below.
-        int itemId = _itemId;
-        int itemCount = _itemCount;
-        CallBack_Void_B callBack = _callBack;
         // In the editor no ad plays: any positive item id is granted and success is reported at
         // once.
         if (Application.isEditor)
@@ -154,7 +150,6 @@ public class GPVideoManager : MonoBehaviour
 
             if (!is_BannerShow)
             {
-                int timeout = 100;
                 if (mCallBack == null)
                 {
                     mCallBack = (result) =>
@@ -174,7 +169,7 @@ public class GPVideoManager : MonoBehaviour
                     };
                 }
 
-                GMGSDK.GMGSDK.ShowBanner(timeout, mCallBack);
+                GMGSDK.GMGSDK.ShowBanner((int)BannerADPosition.游戏界面, mCallBack);
             }
             else
             {

@@ -35,7 +35,7 @@ namespace GMGSDK
             return bannerShowing;
         }
 
-        public static void ShowBanner(int timeout, Action<bool> callback)
+        public static void ShowBanner(int pos, Action<bool> callback)
         {
             bannerRequests++;
             bannerShowing = bannerAvailable;
