@@ -25,7 +25,7 @@ public class RankUI : MonoBehaviour {
 		instance.Refresh();
 		instance.m_CallBack = _callBack;
 
-		GPVideoManager.PlayVideo((int)LTAdPos.主界面, 0, 0, null);
+		GPVideoManager.PlayVideo((int)ThirdADType.排行榜界面, 0, 0, null);
 	}
 
 	public void OnClose()
