@@ -39,7 +39,7 @@ public class LTAdButton : MonoBehaviour, IDownTexture {
         // This type keeps its child button visible and opens the detail panel on click. No image
         // is fetched for it in OnEnable.
         if (adType == LTADButtonType.按钮打开界面跳转) {
-            btnObj = transform.transform.GetChild(0).gameObject;
+            btnObj = transform.GetChild(0).gameObject;
             Button btn = btnObj.GetComponent<Button>();
             btn.onClick.AddListener(OnClick);
             gameObject.SetActive(true);
@@ -52,7 +52,7 @@ public class LTAdButton : MonoBehaviour, IDownTexture {
                 return;
             }
 
-            btnObj = transform.transform.GetChild(0).gameObject;
+            btnObj = transform.GetChild(0).gameObject;
             Button btn = btnObj.GetComponent<Button>();
             btn.onClick.AddListener(OnClick);
             img = btnObj.GetComponent<RawImage>();

@@ -643,7 +643,7 @@ public class PlayerControl : MonoBehaviour
         //将玩家的Y轴坐标放在两个平台坐标的中心
         pos.y = (m_DeathUpWall.transform.position.y + m_DeathDownWall.transform.position.y) / 2;
         //设置玩家最终位置
-        tr.transform.position = pos;
+        tr.position = pos;
         //加载出玩家的绳子
         rope.SetPosition(0, pos);
         rope.SetPosition(1, m_DeathUpWall.transPivotPoint.position);
