@@ -209,9 +209,9 @@ public class MusicManager : MonoBehaviour {
         List<string> tmp = new List<string>();
         for (int i = 0; i < allFields.Length; i++) {
             if (allFields[i].FieldType == typeof(AudioClip)) {
-                List<AudioClip> aaa = new List<AudioClip>();
-                aaa.Add((AudioClip)allFields[i].GetValue(this));
-                changeToMusicString(allFields[i], aaa.ToArray(), tmp);
+                List<AudioClip> clips = new List<AudioClip>();
+                clips.Add((AudioClip)allFields[i].GetValue(this));
+                changeToMusicString(allFields[i], clips.ToArray(), tmp);
             }
             else if (allFields[i].FieldType == typeof(AudioClip[])) {
                 changeToMusicString(allFields[i], (AudioClip[])allFields[i].GetValue(this), tmp);
@@ -228,9 +228,9 @@ public class MusicManager : MonoBehaviour {
                     tmp);
             }
             else if (allFields[i].FieldType == typeof(string)) {
-                List<string> aaa = new List<string>();
-                aaa.Add((string)allFields[i].GetValue(this));
-                changeToMusicString(allFields[i], aaa.ToArray(), tmp);
+                List<string> values = new List<string>();
+                values.Add((string)allFields[i].GetValue(this));
+                changeToMusicString(allFields[i], values.ToArray(), tmp);
             }
         }
 

@@ -233,13 +233,13 @@ public class ScoreManager : MonoBehaviour
     {
         m_testList.Sort((HighScoreData x, HighScoreData y) => -x.m_Score.CompareTo(y.m_Score));
 
-        string aa = "";
+        string testString = "";
         for (int i = 0; i < m_testList.Count; i++)
         {
-            aa += m_testList[i].m_Score + "_" + m_testList[i].m_Date + "_";
+            testString += m_testList[i].m_Score + "_" + m_testList[i].m_Date + "_";
         }
 
-        Debug.LogError("_testString = " + aa);
+        Debug.LogError("_testString = " + testString);
     }
 
     /// <summary>

@@ -195,7 +195,7 @@ public class WallManager : MonoBehaviour
         float mLen = 0;//该墙壁长度
         Wall mWall;
         WallData mData;
-        Vector3 temp2 = Vector3.zero;
+        Vector3 wallPos = Vector3.zero;
         RefreshColor();//变色
 
         // Column N reuses slot N % m_WallLsitCount. With 50 slots, column 50 takes over slot 0's
@@ -203,7 +203,7 @@ public class WallManager : MonoBehaviour
         cur_WallIndex = cur_WallCount % m_WallLsitCount;//循环使用
 
         // Columns sit one wall width apart along z, so column 12 at width 1 is at z = 12.
-        temp2.z = cur_WallCount * m_WallWidth;//当前创建墙壁下标 *墙壁宽度
+        wallPos.z = cur_WallCount * m_WallWidth;//当前创建墙壁下标 *墙壁宽度
 
         // This must run before the lengths are drawn, because it sets m_UpWallMaxLimit and
         // m_DownWallMaxLimit for this column.
@@ -218,11 +218,11 @@ public class WallManager : MonoBehaviour
         mLen = UnityEngine.Random.Range(m_UpWallMinLimit, m_UpWallMaxLimit);
         //2 计算当前位置
         //Y轴上部分墙壁中心坐标：道路中心 +屏幕高度的一半 -当前墙壁长度的一半
-        temp2.y = m_RoadTendencyPosY + m_ScreenHeight / 2f + m_WallHeight / 2f - mLen;
+        wallPos.y = m_RoadTendencyPosY + m_ScreenHeight / 2f + m_WallHeight / 2f - mLen;
 
         mWall = m_UpWallList[cur_WallIndex];
         mWall.transform.parent = transUpWallFather;
-        mData = new WallData(true, temp2);
+        mData = new WallData(true, wallPos);
 
         mWall.InitWall(mData, mColor, Color.white);
         mWall.gameObject.SetActive(true);//激活
@@ -231,11 +231,11 @@ public class WallManager : MonoBehaviour
         mLen = UnityEngine.Random.Range(m_DownWallMinLimit, m_DownWallMaxLimit);
         //计算当前位置
         //Y轴下部分墙壁中心坐标：道路中心 -屏幕高度的一半+（当前墙壁长度的一半-墙壁全长）
-        temp2.y = m_RoadTendencyPosY - m_ScreenHeight / 2f - (m_WallHeight / 2f - mLen);
+        wallPos.y = m_RoadTendencyPosY - m_ScreenHeight / 2f - (m_WallHeight / 2f - mLen);
 
         mWall = m_DownWallList[cur_WallIndex];
         mWall.transform.parent = transDownWallFather;
-        mData = new WallData(false, temp2);
+        mData = new WallData(false, wallPos);
         mWall.InitWall(mData, mColor, m_Colors[cur_ColorIndex + 2]);
         mWall.gameObject.SetActive(true);//激活
 
